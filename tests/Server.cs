@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using KNmCetilBD;
 
@@ -40,6 +41,16 @@ public class Server : IDisposable
         process.WaitForExit();
     }
 
+    /// <summary>Whether the server printed this call, waiting a little for its output.</summary>
+    public bool Took(string call)
+    {
+        for (int i = 0; i < 50; i++, Thread.Sleep(100))
+            lock (Calls)
+                if (Calls.Contains(call))
+                    return true;
+        return false;
+    }
+
     public void Dispose()
     {
         Stop();
@@ -55,5 +66,16 @@ public class Server : IDisposable
         if (login.Length > 0)
             client.ProgramLogin(login, out data, out error);
         return client;
+    }
+}
+
+/// <summary>The stand-in server with one session logged in as ana, shared by the job tests.</summary>
+public sealed class LoggedInServer : Server
+{
+    public readonly KNmCetil Client;
+
+    public LoggedInServer()
+    {
+        Client = Connect("ana", "clave");
     }
 }
