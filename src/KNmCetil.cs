@@ -582,10 +582,12 @@ namespace KNmCetilBD
 
         /// <summary>
         /// The endpoint arguments are kept so that InicializaServer can rebuild the same channel
-        /// later.
+        /// later. A channel made before is aborted first, so its session does not linger.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
+            if (com != null)
+                ((IClientChannel)(object)com).Abort();
             g_valueA = valueA;
             g_valueB = valueB;
             com = (new KactusDiscovery.ServiceWrapper<KNmCetilBD.ServiceReference.IKNmCetilWCF>(valueA, valueB)).Channel;

@@ -1,4 +1,6 @@
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.ServiceModel;
 using KNmCetilBD;
 using Xunit;
 
@@ -25,8 +27,10 @@ public class ReconnectTests : IClassFixture<Server>
     public void A_retrying_call_rebuilds_the_channel_and_replays_the_login()
     {
         KNmCetil client = server.Connect("ana", "clave");
+        ICommunicationObject dropped = (ICommunicationObject)typeof(KNmCetil).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
         Restart();
         Assert.Equal("AS_GetRecords ana@ {'p',1,0,'c',{'x'},null}", client.AS_GetRecords("p", 1, out count, 0, "c", ref parms, ref owner));
+        Assert.Equal(CommunicationState.Closed, dropped.State);
     }
 
     [Fact]
