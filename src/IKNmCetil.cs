@@ -14,7 +14,7 @@ namespace KNmCetilBD
     [Guid("A4E4A5B6-3A0F-4421-A9AD-337113CFF21F")]           
     public interface IKNmCetil
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string server, string port);
 
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 

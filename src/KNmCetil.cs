@@ -23,8 +23,8 @@ namespace KNmCetilBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_server;
+        private string g_port;
         /// <summary>
         /// Text shown when a call fails on a communication error or timeout. It tells the user the
         /// inactivity limit was passed and asks them to sign in again.
@@ -572,7 +572,7 @@ namespace KNmCetilBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -584,13 +584,13 @@ namespace KNmCetilBD
         /// The endpoint arguments are kept so that InicializaServer can rebuild the same channel
         /// later. A channel made before is aborted first, so its session does not linger.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string server, string port)
         {
             if (com != null)
                 ((IClientChannel)(object)com).Abort();
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = (new KactusDiscovery.ServiceWrapper<KNmCetilBD.ServiceReference.IKNmCetilWCF>(valueA, valueB)).Channel;
+            g_server = server;
+            g_port = port;
+            com = (new KactusDiscovery.ServiceWrapper<KNmCetilBD.ServiceReference.IKNmCetilWCF>(server, port)).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
