@@ -384,7 +384,7 @@ namespace KNmCetilBD
                 object[] pDataIN = (object[])pArrPrograma;
                 object[] pDataOUT2;
                 com.BuscarPathProgramaArreglo(pDataIN, pStParams, pStTipUsua, pStCodUsua, out pDataOUT2);
-                pDataOUT = (object)pDataOUT2;
+                pDataOUT = pDataOUT2;
             }
             catch (FaultException flt)
             {
@@ -409,8 +409,7 @@ namespace KNmCetilBD
             try
             {
                 object[] dataIN = (object[])pDataIN;
-                int ret = com.GenerarRMT(dataIN);
-                return ret;
+                return com.GenerarRMT(dataIN);
             }
             catch (FaultException flt)
             {
@@ -587,10 +586,10 @@ namespace KNmCetilBD
         public void Set_Appserver(string server, string port)
         {
             if (com != null)
-                ((IClientChannel)(object)com).Abort();
+                ((IClientChannel)com).Abort();
             g_server = server;
             g_port = port;
-            com = (new KactusDiscovery.ServiceWrapper<KNmCetilBD.ServiceReference.IKNmCetilWCF>(server, port)).Channel;
+            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmCetilWCF>(server, port).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -605,7 +604,7 @@ namespace KNmCetilBD
         {
             if (com != null)
             {
-                IClientChannel channel = (IClientChannel)(object)com;
+                IClientChannel channel = (IClientChannel)com;
                 if (channel.State == CommunicationState.Faulted)
                 {
                     channel.Abort();
