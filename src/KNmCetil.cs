@@ -46,13 +46,13 @@ namespace KNmCetilBD
             {
                 throw new COMException(flt.Message);
             }
-            catch (CommunicationException cexp)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object ret = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return ret == null ? DBNull.Value : ret;
             }
-            catch (TimeoutException texp)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object ret = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -97,14 +97,14 @@ namespace KNmCetilBD
             {
                 throw new COMException(flt.Message);
             }
-            catch (CommunicationException cexp)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object ret = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pDataIN, ref OwnerData);
                 Params = "";
                 return ret;
             }
-            catch (TimeoutException texp)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object ret = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pDataIN, ref OwnerData);
@@ -139,7 +139,7 @@ namespace KNmCetilBD
             {
                 throw new COMException(flt.Message);
             }
-            catch (CommunicationException cexp)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, pDataIN);
@@ -164,7 +164,7 @@ namespace KNmCetilBD
             {
                 throw new COMException(flt.Message);
             }
-            catch (CommunicationException cexp)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
@@ -189,7 +189,7 @@ namespace KNmCetilBD
             {
                 throw new COMException(flt.Message);
             }
-            catch (CommunicationException cexp)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -214,7 +214,7 @@ namespace KNmCetilBD
             {
                 throw new COMException(flt.Message);
             }
-            catch (CommunicationException cexp)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
@@ -468,7 +468,7 @@ namespace KNmCetilBD
             {
                 throw new COMException(flt.Message);
             }
-            catch (CommunicationException cexp)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object[] arg = (object[])pDataIN;
@@ -477,7 +477,7 @@ namespace KNmCetilBD
                 pDataOUT = arg1;
                 return ret;
             }
-            catch (TimeoutException texp)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object[] arg = (object[])pDataIN;
@@ -538,7 +538,7 @@ namespace KNmCetilBD
             {
                 throw new COMException(flt.Message);
             }
-            catch (CommunicationException cexp)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object[] pIn = (object[])pDataIn;
@@ -547,7 +547,7 @@ namespace KNmCetilBD
                 pDataOut = pOut;
                 return ret;
             }
-            catch (TimeoutException texp)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object[] pIn = (object[])pDataIn;
